@@ -1,0 +1,7 @@
+using UnityEngine;
+using GiftGameSetup;
+
+public class GameSetupIOSG3Config : GameSetupRawConfig
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using GiftGameSetup;
+
+public class GameSetupUnityAndroidConfig : GameSetupRawConfig
+{
+}
