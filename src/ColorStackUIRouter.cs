@@ -1,6 +1,5 @@
 using DG.Tweening;
 using MMO.Framework;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 

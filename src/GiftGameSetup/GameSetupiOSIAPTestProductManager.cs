@@ -6,6 +6,25 @@ namespace GiftGameSetup
     {
         public static void ReplaceToTestProductId(List<GiftGameSetup.GiftIAPProductConfig> origConsumable, List<GiftGameSetup.GiftIAPProductConfig> origNonconsumable, List<GiftGameSetup.GiftIAPProductConfig> origSubscription,bool inDebug)
         {
+            // Only a debug build buys with the test products of the config asset.
+            if (!inDebug)
+            {
+                return;
+            }
+            var testConfig = Resources.Load<GameSetupiOSIAPTestProductConfig>("GameSetupiOSIAPTestProductConfig");
+            if (testConfig == null)
+            {
+                return;
+            }
+            // ProductReplace uses up the ids it takes, so it gets copies of the asset's lists.
+            ProductReplace(origConsumable, CopyOf(testConfig.Consumable));
+            ProductReplace(origNonconsumable, CopyOf(testConfig.Nonconsumable));
+            ProductReplace(origSubscription, CopyOf(testConfig.Subscription));
+        }
+
+        private static List<string> CopyOf(List<string> list)
+        {
+            return list == null ? null : new List<string>(list);
         }
 
         private static void ProductReplace(List<GiftGameSetup.GiftIAPProductConfig> origList, List<string> replaceList)

@@ -52,6 +52,22 @@ namespace MMO.Framework
             m_FileStream.Position = HasDownLength;
         }
 
+        /// <summary>
+        /// Starts the GET of the file at url into this handler, asking only for the bytes after
+        /// those already in the .temp file.
+        /// </summary>
+        public UnityWebRequest StartDownload(string url)
+        {
+            WebRequest = new UnityWebRequest(url);
+            WebRequest.downloadHandler = this;
+            if (HasDownLength > 0)
+            {
+                WebRequest.SetRequestHeader("Range", "bytes=" + HasDownLength + "-");
+            }
+            WebRequest.SendWebRequest();
+            return WebRequest;
+        }
+
         public void RegisteReceiveTotalLengthBack(CallbackFileSize cb)
         {
             m_FileSizeCallback = cb;
@@ -263,7 +279,21 @@ namespace MMO.Framework
 
         public void Init(string downLoadDataPath, bool isHotUpdate)
         {
-
+            // Keeps the data path and the names of the files already downloaded under it, one a
+            // line in m_DownloadedFileListName.
+            m_DataPath = downLoadDataPath.Replace('\\', '/');
+            m_DownloadedFileList = new Hashtable();
+            string listPath = Path.Combine(m_DataPath, m_DownloadedFileListName);
+            if (File.Exists(listPath))
+            {
+                foreach (var line in File.ReadAllLines(listPath))
+                {
+                    if (!string.IsNullOrEmpty(line))
+                    {
+                        m_DownloadedFileList[line] = true;
+                    }
+                }
+            }
         }
     }
 }

@@ -23,18 +23,34 @@ namespace MMO.Framework
 
         public static void D(string tag, object obj)
         {
+            if (mLogSets.Contains(tag))
+            {
+                Debug.Log("[" + tag + "] " + obj);
+            }
         }
 
         public static void G(string tag, object obj)
         {
+            if (mLogSets.Contains(tag))
+            {
+                Debug.Log("[" + tag + "] " + obj);
+            }
         }
 
         public static void W(string tag, object obj)
         {
+            if (mLogSets.Contains(tag))
+            {
+                Debug.LogWarning("[" + tag + "] " + obj);
+            }
         }
 
         public static void E(string tag, object obj)
         {
+            if (mLogSets.Contains(tag))
+            {
+                Debug.LogError("[" + tag + "] " + obj);
+            }
         }
     }
 

@@ -1,0 +1,5 @@
+public enum GameMode
+{
+    Game1,
+    Game2
+}
