@@ -158,7 +158,14 @@ public class Commands
             var towers = towerRoot.GetComponentsInChildren<LevelStackRunTower>();
             m_Out.WriteLine("towers: " + string.Join(", ", towers.Select(t => t.name + " " + t.colorType + " x" + t.num)));
             var carpets = towerRoot.GetComponentsInChildren<LevelStackRunCarpet>();
-            m_Out.WriteLine("carpets: " + string.Join(", ", carpets.Select(c => c.colorType.ToString())));
+            m_Out.WriteLine("carpets: " + string.Join(", ", carpets.Select(c => c.name + " " + c.colorType)));
+        }
+        if (GTData.Snow)
+        {
+            var snow = EngineHost.Roots().SelectMany(r => r.GetComponentsInChildren<LevelStackRunSnowItem>(true)).ToList();
+            var textures = level == null ? new PaintIn3D.P3dPaintableTexture[0] : level.p3dPaintableTextures;
+            m_Out.WriteLine("snow pieces: " + snow.Count(s => s.gameObject.activeInHierarchy) + " out, " + snow.Count(s => !s.gameObject.activeInHierarchy)
+                            + " in the pool; paint hits: " + string.Join(", ", textures.Select(t => t.name + " " + t.Width + "x" + t.Height + " " + t.Hits.Count)));
         }
     }
 

@@ -39,6 +39,7 @@ public abstract class GameTest : IDisposable
         typeof(GiftUserInfoCache).GetField("user", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .SetValue(GiftUserInfoCache.Instance, new GiftUser());
         GiftVideoAds.GiftVideoAdsHelper.Instance.InitializeBuilder(typeof(GiftVideoAds.GiftUnityVideoAdBuilder));
+        GameFailAdsControl.MarkGameResult(0, true);
     }
 
     public void Dispose()
@@ -50,14 +51,36 @@ public abstract class GameTest : IDisposable
     /// <summary>
     /// Starts the game with a saved level (0: nothing saved) and runs it to the start screen.
     /// </summary>
-    protected void StartGame(int savedLevel = 0, bool snow = false, float seconds = 3.5f)
+    protected void StartGame(int savedLevel = 0, bool snow = false, string atStart = "wait 0")
     {
         if (savedLevel > 0)
         {
             new UserPrefs { Level = savedLevel }.Save();
         }
         ExampleScene.Build(snow);
-        Run("wait " + seconds);
+        Run(atStart, "wait 3.5");
+    }
+
+    /// <summary>
+    /// From the start screen (guide closed if shown) into play.
+    /// </summary>
+    protected void StartPlaying(string atStart = "wait 0")
+    {
+        StartGame(0, false, atStart);
+        if (View("ColorStackGuideView") != null)
+        {
+            Run("click UIRoot/ColorStackGuideView/GoBtn", "wait 0.3");
+        }
+        Run("press 500 500", "release");
+    }
+
+    /// <summary>
+    /// Steers the 1-piece stack into level 1's first right-hand tower (Yellow 2).
+    /// </summary>
+    protected void SteerIntoFirstOtherTower()
+    {
+        Run("press 500 500", "move 650 500", "release");
+        Assert.True(RunUntil(() => World.gameState != GameState.Gameplay, 3));
     }
 
     protected void Run(params string[] lines)

@@ -3,16 +3,6 @@ using Xunit;
 
 public class PlayTests : GameTest
 {
-    private void StartPlaying(int savedLevel = 0)
-    {
-        StartGame(savedLevel);
-        if (View("ColorStackGuideView") != null)
-        {
-            Run("click UIRoot/ColorStackGuideView/GoBtn", "wait 0.3");
-        }
-        Run("press 500 500", "release");
-    }
-
     private static float Distance(Color a, Color b)
     {
         return Mathf.Abs(a.r - b.r) + Mathf.Abs(a.g - b.g) + Mathf.Abs(a.b - b.b);
