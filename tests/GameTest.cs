@@ -42,7 +42,7 @@ public abstract class GameTest : IDisposable
         GameFailAdsControl.MarkGameResult(0, true);
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Console.SetOut(m_Console);
         EngineHost.Reset();

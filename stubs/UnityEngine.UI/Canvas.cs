@@ -5,19 +5,11 @@ namespace UnityEngine
     {
         [SerializeField]
         private int m_SortingOrder;
-        [SerializeField]
-        private bool m_OverrideSorting;
 
         public int sortingOrder
         {
             get { return m_SortingOrder; }
             set { m_SortingOrder = value; }
-        }
-
-        public bool overrideSorting
-        {
-            get { return m_OverrideSorting; }
-            set { m_OverrideSorting = value; }
         }
     }
 
@@ -27,12 +19,7 @@ namespace UnityEngine
         private float m_Alpha = 1f;
         [SerializeField]
         private bool m_Interactable = true;
-        [SerializeField]
-        private bool m_BlocksRaycasts = true;
-        [SerializeField]
-        private bool m_IgnoreParentGroups;
 
-        /// <summary>Kept within 0..1.</summary>
         public float alpha
         {
             get { return m_Alpha; }
@@ -44,18 +31,6 @@ namespace UnityEngine
         {
             get { return m_Interactable; }
             set { m_Interactable = value; }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
-        }
-
-        public bool ignoreParentGroups
-        {
-            get { return m_IgnoreParentGroups; }
-            set { m_IgnoreParentGroups = value; }
         }
     }
 }

@@ -25,10 +25,7 @@ namespace UnityEngine.UI
             set { m_TargetGraphic = value; }
         }
 
-        /// <summary>
-        /// Interactable, and no enabled CanvasGroup on this object or above it blocks interaction
-        /// (the walk up stops after a group that ignores its parent groups).
-        /// </summary>
+        /// <summary>Interactable, and no enabled CanvasGroup on this object or above it blocks interaction.</summary>
         public virtual bool IsInteractable()
         {
             if (!m_Interactable)
@@ -37,18 +34,12 @@ namespace UnityEngine.UI
             }
             for (var t = transform; t != null; t = t.parent)
             {
-                bool stop = false;
                 foreach (var group in t.GetComponents<CanvasGroup>())
                 {
                     if (group.enabled && !group.interactable)
                     {
                         return false;
                     }
-                    stop |= group.ignoreParentGroups;
-                }
-                if (stop)
-                {
-                    break;
                 }
             }
             return true;
@@ -71,16 +62,9 @@ namespace UnityEngine.UI
             set { m_OnClick = value; }
         }
 
-        /// <summary>
-        /// A left click (or one without event data) invokes onClick while the button is active,
-        /// enabled and interactable.
-        /// </summary>
+        /// <summary>A click invokes onClick while the button is active, enabled and interactable.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
             if (!IsActive() || !IsInteractable())
             {
                 return;
@@ -91,83 +75,34 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         [SerializeField]
         private float m_MinValue = 0f;
         [SerializeField]
         private float m_MaxValue = 1f;
         [SerializeField]
-        private bool m_WholeNumbers = false;
-        [SerializeField]
         private float m_Value;
-        [SerializeField]
-        private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public float minValue
         {
             get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value, true); }
+            set { m_MinValue = value; Set(m_Value); }
         }
 
         public float maxValue
         {
             get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value, true); }
+            set { m_MaxValue = value; Set(m_Value); }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value, true); }
-        }
-
-        /// <summary>Clamped to minValue..maxValue (rounded with wholeNumbers).</summary>
         public virtual float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
-            set { Set(value, true); }
+            get { return m_Value; }
+            set { Set(value); }
         }
 
-        public float normalizedValue
+        private void Set(float input)
         {
-            get
-            {
-                return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : (value - m_MinValue) / (m_MaxValue - m_MinValue);
-            }
-            set { this.value = m_MinValue + (m_MaxValue - m_MinValue) * Mathf.Clamp01(value); }
-        }
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        protected virtual void Set(float input, bool sendCallback)
-        {
-            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-            {
-                newValue = Mathf.Round(newValue);
-            }
-            if (m_Value == newValue)
-            {
-                return;
-            }
-            m_Value = newValue;
-            if (sendCallback && m_OnValueChanged != null)
-            {
-                m_OnValueChanged.Invoke(newValue);
-            }
+            m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
         }
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest: a real HTTP request through
-// System.Net.Http.HttpClient, sent to the end inside SendWebRequest (isDone is true when it
-// returns). The request headers go along (Range included); the response feeds the download handler.
+// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest: a real HTTP GET through
+// System.Net.Http.HttpClient, sent to the end inside SendWebRequest. The request headers go along
+// (Range included); the response feeds the download handler.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,21 +11,8 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : YieldInstruction
     {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
+        internal UnityWebRequestAsyncOperation()
         {
-            webRequest = request;
-        }
-
-        public UnityWebRequest webRequest { get; private set; }
-
-        public bool isDone
-        {
-            get { return webRequest.isDone; }
-        }
-
-        public float progress
-        {
-            get { return webRequest.isDone ? 1f : 0f; }
         }
     }
 
@@ -38,52 +25,20 @@ namespace UnityEngine.Networking
         };
 
         private readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        private readonly Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private bool m_Sent;
 
-        public UnityWebRequest()
-        {
-            method = "GET";
-            disposeDownloadHandlerOnDispose = true;
-        }
-
-        public UnityWebRequest(string url) : this()
+        public UnityWebRequest(string url)
         {
             this.url = url;
         }
 
-        public UnityWebRequest(string url, string method) : this(url)
-        {
-            this.method = method;
-        }
-
-        /// <summary>A GET whose body is collected by a DownloadHandlerBuffer.</summary>
-        public static UnityWebRequest Get(string uri)
-        {
-            return new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() };
-        }
-
         public string url { get; set; }
-        public string method { get; set; }
-        /// <summary>Seconds; 0 waits without limit.</summary>
-        public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; }
 
-        public bool isDone { get; private set; }
-        /// <summary>No response (connection, timeout) or the handler aborted the download.</summary>
+        /// <summary>No response, or the handler aborted the download.</summary>
         public bool isNetworkError { get; private set; }
-        /// <summary>The response status is 400 or above.</summary>
-        public bool isHttpError { get; private set; }
         /// <summary>The response status, 0 before a response arrives.</summary>
         public long responseCode { get; private set; }
-        public string error { get; private set; }
-        public ulong downloadedBytes { get; private set; }
-
-        public float downloadProgress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -94,29 +49,9 @@ namespace UnityEngine.Networking
             m_RequestHeaders[name] = value;
         }
 
-        public string GetRequestHeader(string name)
-        {
-            string value;
-            return m_RequestHeaders.TryGetValue(name, out value) ? value : null;
-        }
-
-        public string GetResponseHeader(string name)
-        {
-            string value;
-            return m_ResponseHeaders.TryGetValue(name, out value) ? value : null;
-        }
-
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            return new Dictionary<string, string>(m_ResponseHeaders);
-        }
-
         /// <summary>
-        /// Sends the request and receives the whole response before returning. The handler gets
-        /// ReceiveContentLength (when the response has a Content-Length), then ReceiveData with each
-        /// chunk until one returns false, then CompleteContent unless it aborted. A response of 300
-        /// or more still hands its body, or, when the body is empty, one ReceiveData of length 0;
-        /// responseCode is set before any of these calls.
+        /// Receives the whole response before returning. A response of 300 or more still hands its
+        /// body, or, when the body is empty, one ReceiveData of length 0.
         /// </summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -125,58 +60,34 @@ namespace UnityEngine.Networking
                 throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be altered");
             }
             m_Sent = true;
-            try
-            {
-                Send();
-            }
-            finally
-            {
-                isDone = true;
-            }
-            return new UnityWebRequestAsyncOperation(this);
+            Send();
+            return new UnityWebRequestAsyncOperation();
         }
 
         private void Send()
         {
             HttpResponseMessage response;
             Stream body;
-            CancellationTokenSource timer = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
             try
             {
-                var request = new HttpRequestMessage(new HttpMethod(method), url);
+                var request = new HttpRequestMessage(HttpMethod.Get, url);
                 foreach (var header in m_RequestHeaders)
                 {
                     request.Headers.TryAddWithoutValidation(header.Key, header.Value);
                 }
-                response = s_Client.Send(request, HttpCompletionOption.ResponseHeadersRead, timer.Token);
-                body = response.Content.ReadAsStream(timer.Token);
+                response = s_Client.Send(request, HttpCompletionOption.ResponseHeadersRead);
+                body = response.Content.ReadAsStream();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                Fail(e);
-                timer.Dispose();
+                isNetworkError = true;
                 return;
             }
 
-            using (timer)
             using (response)
             using (body)
             {
                 responseCode = (long)response.StatusCode;
-                isHttpError = responseCode >= 400;
-                if (responseCode >= 400)
-                {
-                    error = "HTTP/" + response.Version + " " + responseCode + " " + response.ReasonPhrase;
-                }
-                foreach (var header in response.Headers)
-                {
-                    m_ResponseHeaders[header.Key] = string.Join(", ", header.Value);
-                }
-                foreach (var header in response.Content.Headers)
-                {
-                    m_ResponseHeaders[header.Key] = string.Join(", ", header.Value);
-                }
-
                 var handler = downloadHandler;
                 long? length = response.Content.Headers.ContentLength;
                 if (handler != null && length.HasValue && !Call(() => handler.OnReceiveContentLength((int)length.Value)))
@@ -193,9 +104,9 @@ namespace UnityEngine.Networking
                     {
                         read = body.Read(buffer, 0, buffer.Length);
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        Fail(e);
+                        isNetworkError = true;
                         return;
                     }
                     if (read <= 0)
@@ -203,7 +114,6 @@ namespace UnityEngine.Networking
                         break;
                     }
                     gotBody = true;
-                    downloadedBytes += (ulong)read;
                     if (handler != null && !Receive(handler, buffer, read))
                     {
                         return;
@@ -226,7 +136,7 @@ namespace UnityEngine.Networking
             bool more = false;
             if (Call(() => more = handler.OnReceiveData(buffer, length)) && !more)
             {
-                Abort("Request aborted");
+                isNetworkError = true;
             }
             return more;
         }
@@ -242,38 +152,14 @@ namespace UnityEngine.Networking
             catch (Exception e)
             {
                 Debug.LogError(e.ToString());
-                Abort("Request aborted");
+                isNetworkError = true;
                 return false;
-            }
-        }
-
-        private void Abort(string message)
-        {
-            isNetworkError = true;
-            error = message;
-        }
-
-        private void Fail(Exception e)
-        {
-            isNetworkError = true;
-            if (e is OperationCanceledException)
-            {
-                error = "Request timeout";
-            }
-            else
-            {
-                Exception inner = e;
-                while (inner.InnerException != null)
-                {
-                    inner = inner.InnerException;
-                }
-                error = "Cannot connect to destination host: " + inner.Message;
             }
         }
 
         public void Dispose()
         {
-            if (disposeDownloadHandlerOnDispose && downloadHandler != null)
+            if (downloadHandler != null)
             {
                 downloadHandler.Dispose();
             }

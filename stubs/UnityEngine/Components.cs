@@ -12,19 +12,15 @@ namespace UnityEngine
         private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
-        private string m_ShaderName = "Standard";
 
-        internal Material(string name, string shaderName)
+        internal Material(string name)
         {
             this.name = name;
-            m_ShaderName = shaderName ?? "Standard";
         }
 
-        /// <summary>A copy of the source's name, shader and properties.</summary>
         public Material(Material source)
         {
             name = source.name;
-            m_ShaderName = source.m_ShaderName;
             foreach (var kv in source.m_Colors)
             {
                 m_Colors[kv.Key] = kv.Value;
@@ -38,8 +34,6 @@ namespace UnityEngine
                 m_Textures[kv.Key] = kv.Value;
             }
         }
-
-        internal string shaderName { get { return m_ShaderName; } }
 
         public Color color
         {
@@ -68,11 +62,6 @@ namespace UnityEngine
             m_Floats[name] = value;
         }
 
-        public Texture GetTexture(string name)
-        {
-            return m_Textures.TryGetValue(name, out var t) ? t : null;
-        }
-
         public void SetTexture(string name, Texture value)
         {
             m_Textures[name] = value;
@@ -88,7 +77,6 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>A blank texture.</summary>
     public class Texture2D : Texture
     {
         internal Texture2D()
@@ -115,19 +103,11 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField]
-        private bool m_Enabled = true;
-        [SerializeField]
         private Material m_Material;
         [SerializeField]
         private int m_SortingOrder;
-        /// <summary>True once m_Material is this renderer's own copy (not serialized: a clone copies again).</summary>
+        /// <summary>Not serialized: a clone copies the material again.</summary>
         private bool m_OwnsMaterial;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         public Material sharedMaterial
         {
@@ -139,7 +119,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>As in Unity, reading gives this renderer its own copy of the shared material.</summary>
+        /// <summary>Reading gives this renderer its own copy of the shared material.</summary>
         public Material material
         {
             get
@@ -173,14 +153,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        [SerializeField]
-        private Color m_Color = Color.white;
-
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
     }
 
     /// <summary>No points are recorded headless, so Clear has nothing to drop.</summary>
@@ -188,19 +160,11 @@ namespace UnityEngine
     {
         [SerializeField]
         private Color m_StartColor = Color.white;
-        [SerializeField]
-        private Color m_EndColor = Color.white;
 
         public Color startColor
         {
             get { return m_StartColor; }
             set { m_StartColor = value; }
-        }
-
-        public Color endColor
-        {
-            get { return m_EndColor; }
-            set { m_EndColor = value; }
         }
 
         public void Clear()
@@ -240,7 +204,6 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>Seconds.</summary>
         public float length
         {
             get { return m_Length; }
@@ -365,7 +328,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A "One shot audio" object at the point that plays the clip and is destroyed after it.</summary>
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
         {
             if (clip == null)
@@ -403,7 +365,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Only a field type here (GTResourceBundle.AB); nothing loads bundles.</summary>
     public class AssetBundle : Object
     {
     }

@@ -1,6 +1,6 @@
-// Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEventBase, UnityEvent, UnityEvent<T0>):
-// runtime listeners plus the persistent calls a prefab wires in the inspector (a target object and a
-// method name), which Instantiate copies with the target remapped like any serialized reference.
+// Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEventBase, UnityEvent): runtime
+// listeners plus the persistent calls a prefab wires in the inspector (a target object and a method
+// name), which Instantiate copies with the target remapped like any serialized reference.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,8 +9,6 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-
-    public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
     internal class PersistentCall
@@ -32,11 +30,8 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
         }
 
-        /// <summary>
-        /// Calls each persistent method: with no arguments, or with the event's argument when it takes
-        /// one. A GameObject target without the method passes the call to its first component that has it.
-        /// </summary>
-        protected void InvokePersistent(object[] args)
+        /// <summary>A GameObject target without the method passes the call to its first component that has it.</summary>
+        protected void InvokePersistent()
         {
             foreach (var call in m_PersistentCalls.ToArray())
             {
@@ -45,12 +40,12 @@ namespace UnityEngine.Events
                     continue;
                 }
                 object target = call.m_Target;
-                var method = FindMethod(target.GetType(), call.m_MethodName, args);
+                var method = FindMethod(target.GetType(), call.m_MethodName);
                 if (method == null && target is GameObject go)
                 {
                     foreach (var c in go.GetComponents<Component>())
                     {
-                        method = FindMethod(c.GetType(), call.m_MethodName, args);
+                        method = FindMethod(c.GetType(), call.m_MethodName);
                         if (method != null)
                         {
                             target = c;
@@ -65,7 +60,7 @@ namespace UnityEngine.Events
                 }
                 try
                 {
-                    method.Invoke(target, method.GetParameters().Length == 0 ? null : args);
+                    method.Invoke(target, null);
                 }
                 catch (TargetInvocationException e) when (e.InnerException != null)
                 {
@@ -74,18 +69,12 @@ namespace UnityEngine.Events
             }
         }
 
-        private static MethodInfo FindMethod(Type type, string name, object[] args)
+        private static MethodInfo FindMethod(Type type, string name)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             foreach (var m in type.GetMethods(flags))
             {
-                if (m.Name != name)
-                {
-                    continue;
-                }
-                var ps = m.GetParameters();
-                if (ps.Length == 0 || (ps.Length == 1 && args != null && args.Length == 1
-                    && (args[0] == null || ps[0].ParameterType.IsInstanceOfType(args[0]))))
+                if (m.Name == name && m.GetParameters().Length == 0)
                 {
                     return m;
                 }
@@ -112,35 +101,10 @@ namespace UnityEngine.Events
         /// <summary>Persistent calls first, then listeners in the order added.</summary>
         public void Invoke()
         {
-            InvokePersistent(null);
+            InvokePersistent();
             foreach (var call in m_Calls.ToArray())
             {
                 call();
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        private readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Calls.Remove(call);
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(new object[] { arg0 });
-            foreach (var call in m_Calls.ToArray())
-            {
-                call(arg0);
             }
         }
     }

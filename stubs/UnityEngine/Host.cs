@@ -9,11 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// The host's handle on the engine (not in Unity): Step runs one frame; nothing else runs frames.
-    /// Frame order: time, FixedUpdate, triggers, WaitForFixedUpdate coroutines, Start, Update,
-    /// AfterUpdate, coroutines, LateUpdate, OnGUI, WaitForEndOfFrame coroutines, destruction.
-    /// </summary>
+    /// <summary>The host's handle on the engine (not in Unity): Step runs one frame; nothing else does.</summary>
     public static class EngineHost
     {
         private struct PendingDestroy
@@ -31,13 +27,11 @@ namespace UnityEngine
         /// <summary>Raised each frame right after Update (DOTween advances its tweens here).</summary>
         public static event Action AfterUpdate;
 
-        /// <summary>Raised by Reset once the scene is gone.</summary>
         public static event Action Resetting;
 
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
-            Input.BeginFrame();
             Phase("FixedUpdate");
             s_Phase++;
             Physics.DetectTriggers();
@@ -63,10 +57,7 @@ namespace UnityEngine
             s_Coroutines.RemoveAll(c => c.m_Done);
         }
 
-        /// <summary>
-        /// Destroys every live object at once (OnDisable / OnDestroy run), drops pending destroys,
-        /// coroutines, cached assets and loaded prefs, sets time and input back, then raises Resetting.
-        /// </summary>
+        /// <summary>Destroys every live object at once and sets all engine state back.</summary>
         public static void Reset()
         {
             // OnDestroy may create objects (a singleton looked up again); a few rounds clear those too.
@@ -97,7 +88,6 @@ namespace UnityEngine
             Resetting?.Invoke();
         }
 
-        /// <summary>Live scene root objects in creation order.</summary>
         public static GameObject[] Roots()
         {
             return s_Objects.FindAll(go => !go.m_Destroyed && go.m_Transform.m_Parent == null).ToArray();
@@ -112,8 +102,6 @@ namespace UnityEngine
         {
             s_Objects.Add(go);
         }
-
-        // ----- lifecycle -----
 
         private static bool CanReceive(MonoBehaviour b)
         {
@@ -233,7 +221,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Called after SetActive or a reparent that may have changed activeInHierarchy.</summary>
         internal static void ActiveChanged(GameObject go, bool wasActive)
         {
             if (!go.m_Live || go.m_Destroyed)
@@ -251,7 +238,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Awake (first time) or OnEnable for every component of an object that became active.</summary>
         internal static void ActivateTree(GameObject go)
         {
             foreach (var c in go.m_Components.ToArray())
@@ -299,8 +285,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        // ----- destruction -----
 
         internal static void ScheduleDestroy(Object obj, float t)
         {
@@ -415,8 +399,6 @@ namespace UnityEngine
                 CollectTree(child.m_GameObject, into);
             }
         }
-
-        // ----- coroutines -----
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -631,7 +613,6 @@ namespace UnityEngine
     {
         private static double s_Time;
 
-        /// <summary>Game time in seconds at the start of this frame.</summary>
         public static float time { get { return (float)s_Time; } }
         internal static double timeAsDouble { get { return s_Time; } }
         public static float deltaTime { get; private set; }

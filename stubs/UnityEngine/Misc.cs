@@ -30,7 +30,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(string.Empty, message); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Empty, string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
@@ -38,7 +37,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>UNITY_PERSISTENT_DATA_PATH when set, else &lt;temp&gt;/unity-persistent; created if missing.</summary>
+        /// <summary>UNITY_PERSISTENT_DATA_PATH when set, else &lt;temp&gt;/unity-persistent.</summary>
         public static string persistentDataPath
         {
             get
@@ -54,7 +53,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The build output folder, without a trailing separator.</summary>
+        /// <summary>The build output folder.</summary>
         public static string dataPath
         {
             get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
@@ -80,13 +79,11 @@ namespace UnityEngine
         public static bool isMobilePlatform { get { return false; } }
         public static bool isPlaying { get { return true; } }
 
-        /// <summary>The game assembly's version, e.g. "1.0.0".</summary>
         public static string version
         {
             get { return typeof(Application).Assembly.GetName().Version?.ToString(3) ?? "1.0.0"; }
         }
 
-        /// <summary>Unity's default bundle identifier pattern with the game assembly's name.</summary>
         public static string identifier
         {
             get { return "com.DefaultCompany." + typeof(Application).Assembly.GetName().Name; }
@@ -115,7 +112,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-
     }
 
     /// <summary>A 1080 x 1920 portrait phone screen.</summary>
@@ -150,7 +146,6 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    /// <summary>Read from this machine.</summary>
     public static class SystemInfo
     {
         public static string deviceModel
@@ -163,12 +158,6 @@ namespace UnityEngine
         }
 
         public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-
-        /// <summary>The machine id when the system has one, else the machine name.</summary>
-        public static string deviceUniqueIdentifier
-        {
-            get { return ReadFirst("/etc/machine-id", "/var/lib/dbus/machine-id") ?? Environment.MachineName; }
-        }
 
         private static string ReadFirst(params string[] files)
         {
@@ -194,96 +183,44 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
     public struct Touch
     {
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
-    /// <summary>Only the mouse buttons: no keyboard is read.</summary>
-    public enum KeyCode
-    {
-        None = 0,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
-    }
-
-    /// <summary>
-    /// Mouse button 0 and one touch, both set by the host (SetMouse, SetTouch); Down / Up and the
-    /// touch phase come from comparing with the previous frame.
-    /// </summary>
+    /// <summary>Mouse button 0 and one touch, both set by the host (SetMouse, SetTouch).</summary>
     public static class Input
     {
         private static bool s_MouseHeld;
-        private static bool s_MouseHeldLastFrame;
-        private static bool s_MouseDown;
-        private static bool s_MouseUp;
         private static Vector3 s_MousePosition;
         private static bool s_TouchHeld;
-        private static bool s_TouchHeldLastFrame;
         private static Vector2 s_TouchPosition;
-        private static Vector2 s_TouchLastPosition;
-        private static Touch s_Touch;
 
-        /// <summary>Host only: button 0 held or not, and the pointer position in screen pixels.</summary>
+        /// <summary>Host only.</summary>
         public static void SetMouse(bool held, Vector3 position)
         {
             s_MouseHeld = held;
             s_MousePosition = position;
         }
 
-        /// <summary>Host only: touch 0 down (touchCount 1) or up (touchCount 0), at a screen position.</summary>
+        /// <summary>Host only.</summary>
         public static void SetTouch(bool down, Vector2 position)
         {
             s_TouchHeld = down;
             s_TouchPosition = position;
         }
 
-        internal static void BeginFrame()
-        {
-            s_MouseDown = s_MouseHeld && !s_MouseHeldLastFrame;
-            s_MouseUp = !s_MouseHeld && s_MouseHeldLastFrame;
-            s_MouseHeldLastFrame = s_MouseHeld;
-            if (s_TouchHeld)
-            {
-                bool began = !s_TouchHeldLastFrame;
-                var delta = began ? Vector2.zero : s_TouchPosition - s_TouchLastPosition;
-                s_Touch = new Touch
-                {
-                    position = s_TouchPosition,
-                    deltaPosition = delta,
-                    phase = began ? TouchPhase.Began : delta == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved
-                };
-            }
-            s_TouchLastPosition = s_TouchPosition;
-            s_TouchHeldLastFrame = s_TouchHeld;
-        }
-
         internal static void ResetState()
         {
-            s_MouseHeld = s_MouseHeldLastFrame = s_MouseDown = s_MouseUp = false;
+            s_MouseHeld = false;
             s_MousePosition = Vector3.zero;
-            s_TouchHeld = s_TouchHeldLastFrame = false;
-            s_TouchPosition = s_TouchLastPosition = Vector2.zero;
-            s_Touch = default(Touch);
+            s_TouchHeld = false;
+            s_TouchPosition = Vector2.zero;
         }
 
         public static Vector3 mousePosition { get { return s_MousePosition; } }
 
         public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
 
         public static int touchCount { get { return s_TouchHeld ? 1 : 0; } }
 
@@ -293,13 +230,10 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Index out of bounds.");
             }
-            var touch = s_Touch;
-            touch.position = s_TouchPosition;
-            return touch;
+            return new Touch { position = s_TouchPosition };
         }
     }
 
-    /// <summary>The scene's skybox material (with "_Color"), fog colour and ambient light.</summary>
     public static class RenderSettings
     {
         public static Material skybox { get; set; } = NewSkybox();
@@ -308,7 +242,7 @@ namespace UnityEngine
 
         private static Material NewSkybox()
         {
-            var m = new Material("Skybox", "Skybox/Procedural");
+            var m = new Material("Skybox");
             m.SetColor("_Color", Color.white);
             return m;
         }
@@ -334,7 +268,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keys evaluated with straight lines between them (tangents are not kept), held flat outside.</summary>
+    /// <summary>Straight lines between keys (no tangents), flat outside.</summary>
     [Serializable]
     public class AnimationCurve
     {
@@ -375,7 +309,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Nothing is drawn, so there is nothing to batch.</summary>
     public static class StaticBatchingUtility
     {
         public static void Combine(GameObject staticBatchRoot)
@@ -387,14 +320,8 @@ namespace UnityEngine
     public enum HideFlags
     {
         None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
         NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
+        DontSave = 52
     }
 
     public enum PrimitiveType
@@ -411,27 +338,17 @@ namespace UnityEngine
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 2,
         FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotation = 112
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public enum NetworkReachability
@@ -454,34 +371,25 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class | AttributeTargets.Struct, AllowMultiple = true)]
     public sealed class SpaceAttribute : Attribute
     {
-        public readonly float height;
-
         public SpaceAttribute(float height)
         {
-            this.height = height;
         }
     }
 
-    /// <summary>Marks a method the editor's context menu runs (the example's `call` command does).</summary>
+    /// <summary>The example's `call` command runs these methods.</summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
     {
-        public readonly string menuItem;
-
         public ContextMenu(string itemName)
         {
-            menuItem = itemName;
         }
     }
 
@@ -501,15 +409,9 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return true; } }
-
-        public bool IsValid()
-        {
-            return !string.IsNullOrEmpty(name);
-        }
     }
 
-    /// <summary>One scene whose name LoadScene changes; no object is unloaded or loaded.</summary>
+    /// <summary>One scene whose name LoadScene changes; no object is loaded or unloaded.</summary>
     public static class SceneManager
     {
         private const string FirstScene = "Main";

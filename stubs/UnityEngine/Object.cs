@@ -90,12 +90,11 @@ namespace UnityEngine
             EngineHost.DestroyNow(obj);
         }
 
-        /// <summary>Scenes never unload here (LoadScene keeps every object), so nothing to do.</summary>
+        /// <summary>Scenes never unload here, so nothing to do.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
         }
 
-        /// <summary>The first component of the type on a live, active object (creation order).</summary>
         public static Object FindObjectOfType(Type type)
         {
             foreach (var go in EngineHost.LiveObjects())
@@ -112,24 +111,14 @@ namespace UnityEngine
             return null;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
         public static Object Instantiate(Object original)
         {
-            return Cloner.Instantiate(original, null, null, null);
+            return Cloner.Instantiate(original, null);
         }
 
         public static Object Instantiate(Object original, Transform parent)
         {
-            return Cloner.Instantiate(original, parent, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, position, rotation);
+            return Cloner.Instantiate(original, parent);
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -142,12 +131,6 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, parent);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        /// <summary>An independent copy of a non-GameObject asset (serialized fields copied).</summary>
         internal virtual Object CloneAsset()
         {
             var copy = (Object)Activator.CreateInstance(GetType(), true);
@@ -161,7 +144,7 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal Transform m_Transform;
         internal bool m_ActiveSelf = true;
-        /// <summary>False for assets (prefabs read by Resources): they get no messages and are never found.</summary>
+        /// <summary>False for prefabs: they get no messages and are never found.</summary>
         internal bool m_Live;
         private int m_Layer;
         private string m_Tag = "Untagged";
@@ -254,7 +237,7 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Creates and attaches the component without any message (prefab building, cloning).</summary>
+        /// <summary>Attaches the component without any message.</summary>
         internal Component AddComponentRaw(Type componentType)
         {
             if (typeof(Transform).IsAssignableFrom(componentType))
@@ -294,21 +277,10 @@ namespace UnityEngine
             return Cast<T>(Collect(c => c is T, false, true, false));
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return Collect(type.IsInstanceOfType, false, true, false).ToArray();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var found = Collect(c => c is T, true, includeInactive, true);
             return found.Count > 0 ? (T)(object)found[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            var found = Collect(type.IsInstanceOfType, true, includeInactive, true);
-            return found.Count > 0 ? found[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -316,20 +288,11 @@ namespace UnityEngine
             return Cast<T>(Collect(c => c is T, true, includeInactive, false));
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return Collect(type.IsInstanceOfType, true, includeInactive, false).ToArray();
-        }
-
         private static T[] Cast<T>(List<Component> found)
         {
             return found.ConvertAll(c => (T)(object)c).ToArray();
         }
 
-        /// <summary>
-        /// Matching components, depth first in hierarchy order; an inactive object (and so its
-        /// children) only with includeInactive.
-        /// </summary>
         private List<Component> Collect(Func<Component, bool> match, bool children, bool includeInactive, bool first)
         {
             var list = new List<Component>();
@@ -359,9 +322,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// An active live object by name; "a/b" matches b whose parent is a ("/a/b": a is a root).
-        /// </summary>
+        /// <summary>"a/b" matches b whose parent is a ("/a/b": a is a root).</summary>
         public static GameObject Find(string name)
         {
             string[] parts = name.Split('/');
@@ -390,7 +351,6 @@ namespace UnityEngine
             return !absolute || t == null;
         }
 
-        /// <summary>A named object with a MeshRenderer and a BoxCollider around the shape.</summary>
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
@@ -426,27 +386,12 @@ namespace UnityEngine
             set { m_GameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
 
-        /// <summary>Engine components' own reaction to becoming enabled and active (AudioSource.playOnAwake).</summary>
+        /// <summary>Engine components' own reaction to becoming active (AudioSource.playOnAwake).</summary>
         internal virtual void OnEngineEnable()
         {
         }
@@ -489,7 +434,6 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
-        /// <summary>Stops the coroutine started with this enumerator.</summary>
         public void StopCoroutine(IEnumerator routine)
         {
             if (routine != null)
@@ -505,27 +449,9 @@ namespace UnityEngine
                 EngineHost.StopCoroutines(this, co => co == routine);
             }
         }
-
-        public void StopAllCoroutines()
-        {
-            EngineHost.StopCoroutines(this, co => true);
-        }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        /// <summary>A new instance, named empty, whose Awake and OnEnable run at once as in Unity.</summary>
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Messages.Send(so, "Awake");
-            Messages.Send(so, "OnEnable");
-            return so;
-        }
     }
 }

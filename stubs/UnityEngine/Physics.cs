@@ -30,23 +30,12 @@ namespace UnityEngine
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public class Collider : Component
     {
         [SerializeField]
-        private bool m_Enabled = true;
-        [SerializeField]
         private bool m_IsTrigger;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         public bool isTrigger
         {
@@ -54,7 +43,6 @@ namespace UnityEngine
             set { m_IsTrigger = value; }
         }
 
-        /// <summary>The Rigidbody on this object or the nearest parent that has one.</summary>
         public Rigidbody attachedRigidbody
         {
             get
@@ -132,7 +120,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
 
         private struct Box
         {
@@ -142,7 +129,6 @@ namespace UnityEngine
             public Vector3 max;
         }
 
-        /// <summary>Pairs overlapping at the last detection, by instance ids.</summary>
         private static HashSet<long> s_Overlaps = new HashSet<long>();
 
         private static List<Box> ActiveBoxes(bool withBodies)
@@ -156,7 +142,7 @@ namespace UnityEngine
                 }
                 foreach (var c in go.m_Components)
                 {
-                    if (c is Collider col && col.enabled && !col.m_Destroyed && col.GetWorldBox(out var min, out var max))
+                    if (c is Collider col && !col.m_Destroyed && col.GetWorldBox(out var min, out var max))
                     {
                         boxes.Add(new Box { collider = col, body = withBodies ? col.attachedRigidbody : null, min = min, max = max });
                     }
@@ -172,10 +158,7 @@ namespace UnityEngine
                 && a.min.z < b.max.z && a.max.z > b.min.z;
         }
 
-        /// <summary>
-        /// OnTriggerEnter(other) for each pair that starts to overlap, where one is a trigger and one
-        /// has a Rigidbody (not the same one): sent to both objects, and to each Rigidbody's object.
-        /// </summary>
+        /// <summary>Sent to both objects of a new trigger overlap, and to each Rigidbody's object.</summary>
         internal static void DetectTriggers()
         {
             var boxes = ActiveBoxes(true);
@@ -248,7 +231,6 @@ namespace UnityEngine
             s_Overlaps = new HashSet<long>();
         }
 
-        /// <summary>The nearest box of a layer in the mask that the ray enters within maxDistance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default(RaycastHit);
@@ -264,13 +246,13 @@ namespace UnityEngine
                 {
                     best = distance;
                     hit = true;
-                    hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = box.collider };
+                    hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal };
                 }
             }
             return hit;
         }
 
-        /// <summary>Slab test; a ray that starts inside the box does not hit it (as in Unity).</summary>
+        /// <summary>A ray that starts inside the box does not hit it (as in Unity).</summary>
         private static bool Intersect(Ray ray, Box box, out float distance, out Vector3 normal)
         {
             distance = 0f;

@@ -30,15 +30,7 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
-        /// <summary>
-        /// The asset of that path whose kind suits the type (a Component type gets the prefab root's
-        /// component), or null when there is none. The same object comes back on every call.
-        /// </summary>
+        /// <summary>A Component type gets the prefab root's component; the same object comes back each call.</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
             foreach (var kind in KindsFor(systemTypeInstance))
@@ -131,10 +123,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Builds the whole hierarchy first (no messages: a prefab is never live), caches it, then
-        /// sets the components' members so "#path" references can reach any object in it.
-        /// </summary>
+        /// <summary>Members are set after the whole hierarchy is built, so "#path" can reach any object.</summary>
         private static GameObject ReadPrefab(JsonElement json, string name, string key)
         {
             var pending = new List<(Component, JsonElement)>();
@@ -227,7 +216,7 @@ namespace UnityEngine
 
         private static Material ReadMaterial(JsonElement json, string name)
         {
-            var material = new Material(name, json.TryGetProperty("shader", out var s) ? s.GetString() : null);
+            var material = new Material(name);
             if (json.TryGetProperty("colors", out var colors))
             {
                 foreach (var p in colors.EnumerateObject())
@@ -246,13 +235,13 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Ints, floats and strings by key; every change is written to PlayerPrefs.json at once.</summary>
+    /// <summary>Every change is written to PlayerPrefs.json at once.</summary>
     public static class PlayerPrefs
     {
         private static Dictionary<string, object> s_Values;
         private static string s_Path;
 
-        /// <summary>Read on first use, and again when the persistent folder changed or after a Reset.</summary>
+        /// <summary>Read again when the persistent folder changed or after a Reset.</summary>
         private static Dictionary<string, object> Values
         {
             get
@@ -338,27 +327,15 @@ namespace UnityEngine
             Write();
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = value;
-            Write();
-        }
-
         public static void SetString(string key, string value)
         {
             Values[key] = value ?? string.Empty;
             Write();
         }
 
-        /// <summary>The stored int, or the default when the key is missing or holds another kind.</summary>
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
@@ -366,20 +343,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-            {
-                Write();
-            }
-        }
-
-        /// <summary>Every change is already on disk; this writes the file once more.</summary>
         public static void Save()
         {
             Write();

@@ -41,10 +41,7 @@ namespace UnityEngine
             SetParent(parent, true);
         }
 
-        /// <summary>
-        /// With worldPositionStays the world position, rotation and (rotation-free) scale are kept;
-        /// otherwise the local values are. Activation follows the new parent.
-        /// </summary>
+        /// <summary>With worldPositionStays the world values are kept, otherwise the local ones.</summary>
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             if (ReferenceEquals(parent, m_Parent))
@@ -87,7 +84,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Swaps this transform for another (AddComponent of RectTransform), keeping links and values.</summary>
+        /// <summary>AddComponent of RectTransform: swaps the transform, keeping links and values.</summary>
         internal void ReplaceWith(Transform other)
         {
             other.m_GameObject = m_GameObject;
@@ -147,18 +144,11 @@ namespace UnityEngine
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
@@ -179,7 +169,7 @@ namespace UnityEngine
             return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
         }
 
-        /// <summary>A direct child by name, or a path of child names "a/b"; inactive children too.</summary>
+        /// <summary>A child by name or "a/b" path; inactive children too.</summary>
         public Transform Find(string n)
         {
             Transform t = this;
@@ -207,14 +197,13 @@ namespace UnityEngine
             return t;
         }
 
-        /// <summary>Enumerates a snapshot of the children, so the loop may reparent or destroy them.</summary>
+        /// <summary>A snapshot, so the loop may reparent or destroy children.</summary>
         public IEnumerator GetEnumerator()
         {
             return m_Children.ToArray().GetEnumerator();
         }
     }
 
-    /// <summary>The transform of UI objects; its position is the local position like any transform.</summary>
     public sealed class RectTransform : Transform
     {
     }
