@@ -1,17 +1,10 @@
 // Stand-in for Unity's UnityEngine.Networking download handlers (DownloadHandler,
 // DownloadHandlerScript): UnityWebRequest feeds them the response.
-using System;
-
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
-        /// <summary>The buffer each chunk is read into; its length caps a chunk.</summary>
         internal byte[] m_Buffer;
-
-        public void Dispose()
-        {
-        }
 
         /// <summary>Takes one chunk; false aborts the request.</summary>
         protected virtual bool ReceiveData(byte[] data, int dataLength)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI graphics (UnityEngine.UI Graphic, MaskableGraphic, Image, Text, and the
+// Stand-in for Unity's UI graphics (UnityEngine.UI Graphic, Image, Text, and the
 // UnityEngine.EventSystems.UIBehaviour base): no drawing, only the state the code sets.
 using UnityEngine.EventSystems;
 
@@ -27,11 +27,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField]
         private float m_FillAmount = 1f;
@@ -43,7 +39,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField]
         private string m_Text = string.Empty;

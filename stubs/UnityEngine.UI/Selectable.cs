@@ -25,7 +25,6 @@ namespace UnityEngine.UI
             set { m_TargetGraphic = value; }
         }
 
-        /// <summary>Interactable, and no enabled CanvasGroup on this object or above it blocks interaction.</summary>
         public virtual bool IsInteractable()
         {
             if (!m_Interactable)
@@ -62,7 +61,6 @@ namespace UnityEngine.UI
             set { m_OnClick = value; }
         }
 
-        /// <summary>A click invokes onClick while the button is active, enabled and interactable.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (!IsActive() || !IsInteractable())

@@ -9,14 +9,11 @@ using System.Threading;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : YieldInstruction
+    public class UnityWebRequestAsyncOperation
     {
-        internal UnityWebRequestAsyncOperation()
-        {
-        }
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         private const int DefaultChunk = 65536;
         private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { UseCookies = false })
@@ -37,7 +34,6 @@ namespace UnityEngine.Networking
 
         /// <summary>No response, or the handler aborted the download.</summary>
         public bool isNetworkError { get; private set; }
-        /// <summary>The response status, 0 before a response arrives.</summary>
         public long responseCode { get; private set; }
 
         public void SetRequestHeader(string name, string value)
@@ -141,7 +137,6 @@ namespace UnityEngine.Networking
             return more;
         }
 
-        /// <summary>Runs a handler callback; an exception is logged and aborts the request.</summary>
         private bool Call(Action callback)
         {
             try
@@ -154,14 +149,6 @@ namespace UnityEngine.Networking
                 Debug.LogError(e.ToString());
                 isNetworkError = true;
                 return false;
-            }
-        }
-
-        public void Dispose()
-        {
-            if (downloadHandler != null)
-            {
-                downloadHandler.Dispose();
             }
         }
     }

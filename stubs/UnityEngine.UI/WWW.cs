@@ -7,7 +7,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW
     {
         private const string JarPrefix = "jar:file://";
         private const string JarAssets = "!/assets/";
@@ -39,15 +39,6 @@ namespace UnityEngine
         public byte[] bytes
         {
             get { return m_Bytes; }
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !isDone; }
-        }
-
-        public void Dispose()
-        {
         }
 
         /// <summary>Letters, digits and "-_.~" stay, a space becomes '+', every other UTF-8 byte %xx.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering and audio objects (UnityEngine.Material, Texture, Texture2D, Sprite,
+// Stand-in for Unity's rendering and audio objects (UnityEngine.Material, Texture2D, Sprite,
 // Renderer, MeshRenderer, SpriteRenderer, TrailRenderer, Camera, AudioSource, AudioClip,
 // AudioHighPassFilter, AssetBundle): nothing is drawn or heard; each keeps the state the code sets.
 using System;
@@ -6,12 +6,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Colours, floats and textures by shader property name; color is "_Color".</summary>
+    /// <summary>Properties by shader property name; color is "_Color".</summary>
     public class Material : Object
     {
         private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+        private readonly Dictionary<string, Texture2D> m_Textures = new Dictionary<string, Texture2D>();
 
         internal Material(string name)
         {
@@ -62,7 +62,7 @@ namespace UnityEngine
             m_Floats[name] = value;
         }
 
-        public void SetTexture(string name, Texture value)
+        public void SetTexture(string name, Texture2D value)
         {
             m_Textures[name] = value;
         }
@@ -73,25 +73,14 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
+    public class Texture2D : Object
     {
-    }
-
-    public class Texture2D : Texture
-    {
-        internal Texture2D()
-        {
-        }
     }
 
     public class Sprite : Object
     {
         [SerializeField]
         private Texture2D m_Texture;
-
-        internal Sprite()
-        {
-        }
 
         public Texture2D texture
         {
@@ -155,7 +144,6 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>No points are recorded headless, so Clear has nothing to drop.</summary>
     public class TrailRenderer : Renderer
     {
         [SerializeField]
@@ -174,7 +162,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        /// <summary>The first enabled Camera on an active object tagged "MainCamera", as in Unity.</summary>
+        /// <summary>The first enabled Camera on an active object tagged "MainCamera".</summary>
         public static Camera main
         {
             get
@@ -199,10 +187,6 @@ namespace UnityEngine
     {
         [SerializeField]
         private float m_Length;
-
-        internal AudioClip()
-        {
-        }
 
         public float length
         {

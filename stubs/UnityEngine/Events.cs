@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEventBase, UnityEvent): runtime
+// Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEvent): runtime
 // listeners plus the persistent calls a prefab wires in the inspector (a target object and a method
 // name), which Instantiate copies with the target remapped like any serialized reference.
 using System;
@@ -20,10 +20,31 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
+        private readonly List<UnityAction> m_Calls = new List<UnityAction>();
         [SerializeField]
         private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        public void AddListener(UnityAction call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            m_Calls.Remove(call);
+        }
+
+        /// <summary>Persistent calls first, then listeners in the order added.</summary>
+        public void Invoke()
+        {
+            InvokePersistent();
+            foreach (var call in m_Calls.ToArray())
+            {
+                call();
+            }
+        }
 
         internal void AddPersistentCall(Object target, string methodName)
         {
@@ -31,7 +52,7 @@ namespace UnityEngine.Events
         }
 
         /// <summary>A GameObject target without the method passes the call to its first component that has it.</summary>
-        protected void InvokePersistent()
+        private void InvokePersistent()
         {
             foreach (var call in m_PersistentCalls.ToArray())
             {
@@ -80,32 +101,6 @@ namespace UnityEngine.Events
                 }
             }
             return null;
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        private readonly List<UnityAction> m_Calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            m_Calls.Remove(call);
-        }
-
-        /// <summary>Persistent calls first, then listeners in the order added.</summary>
-        public void Invoke()
-        {
-            InvokePersistent();
-            foreach (var call in m_Calls.ToArray())
-            {
-                call();
-            }
         }
     }
 }

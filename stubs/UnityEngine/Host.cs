@@ -1,7 +1,7 @@
 // Stand-in for Unity's player loop (the host-only EngineHost), UnityEngine.Time, and coroutines
-// (Coroutine, YieldInstruction, CustomYieldInstruction, WaitForSeconds, WaitForEndOfFrame,
-// WaitForFixedUpdate). Messages (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI,
-// OnDisable, OnDestroy, OnTriggerEnter) are found by name through reflection, private ones too.
+// (Coroutine, WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate). Messages (Awake, OnEnable,
+// Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy, OnTriggerEnter) are found by
+// name through reflection, private ones too.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,7 +57,6 @@ namespace UnityEngine
             s_Coroutines.RemoveAll(c => c.m_Done);
         }
 
-        /// <summary>Destroys every live object at once and sets all engine state back.</summary>
         public static void Reset()
         {
             // OnDestroy may create objects (a singleton looked up again); a few rounds clear those too.
@@ -113,7 +112,7 @@ namespace UnityEngine
             s_Phase++;
             foreach (var b in s_Behaviours.ToArray())
             {
-                if (b.m_Started && Messages.Has(b, message) && CanReceive(b))
+                if (b.m_Started && CanReceive(b))
                 {
                     Messages.Send(b, message);
                 }
@@ -547,7 +546,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Finds and calls Unity messages by name, private ones too, most derived first.</summary>
     internal static class Messages
     {
         private static readonly Dictionary<(Type, string), MethodInfo> s_Cache = new Dictionary<(Type, string), MethodInfo>();
@@ -568,12 +566,7 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool Has(object target, string name)
-        {
-            return Find(target.GetType(), name, null) != null;
-        }
-
-        /// <summary>Calls the message if the target has it; returns its result (a Start may be a coroutine).</summary>
+        /// <summary>Returns the message's result (a Start may be a coroutine).</summary>
         internal static object Send(object target, string name)
         {
             return Invoke(target, Find(target.GetType(), name, null), name, null);
@@ -635,11 +628,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
 
@@ -649,35 +638,15 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
+    public sealed class WaitForFixedUpdate
     {
     }
 
-    /// <summary>A coroutine waits on it, checking keepWaiting once a frame, as on a nested routine.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal enum Wait
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         public bool logEnabled { get; set; } = true;
     }
 
-    /// <summary>Each message is one line on standard output while unityLogger.logEnabled.</summary>
     public static class Debug
     {
         private static readonly Logger s_Logger = new Logger();
@@ -37,7 +36,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>UNITY_PERSISTENT_DATA_PATH when set, else &lt;temp&gt;/unity-persistent.</summary>
         public static string persistentDataPath
         {
             get
@@ -53,7 +51,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The build output folder.</summary>
         public static string dataPath
         {
             get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
@@ -114,7 +111,6 @@ namespace UnityEngine
         public int height { get; set; }
     }
 
-    /// <summary>A 1080 x 1920 portrait phone screen.</summary>
     public static class Screen
     {
         public static int width { get; private set; } = 1080;
@@ -188,7 +184,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
     }
 
-    /// <summary>Mouse button 0 and one touch, both set by the host (SetMouse, SetTouch).</summary>
     public static class Input
     {
         private static bool s_MouseHeld;
@@ -196,14 +191,12 @@ namespace UnityEngine
         private static bool s_TouchHeld;
         private static Vector2 s_TouchPosition;
 
-        /// <summary>Host only.</summary>
         public static void SetMouse(bool held, Vector3 position)
         {
             s_MouseHeld = held;
             s_MousePosition = position;
         }
 
-        /// <summary>Host only.</summary>
         public static void SetTouch(bool down, Vector2 position)
         {
             s_TouchHeld = down;
@@ -236,20 +229,19 @@ namespace UnityEngine
 
     public static class RenderSettings
     {
-        public static Material skybox { get; set; } = NewSkybox();
-        public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color ambientLight { get; set; } = new Color(0.212f, 0.227f, 0.259f, 1f);
+        public static Material skybox { get; set; }
+        public static Color fogColor { get; set; }
+        public static Color ambientLight { get; set; }
 
-        private static Material NewSkybox()
+        static RenderSettings()
         {
-            var m = new Material("Skybox");
-            m.SetColor("_Color", Color.white);
-            return m;
+            ResetState();
         }
 
         internal static void ResetState()
         {
-            skybox = NewSkybox();
+            skybox = new Material("Skybox");
+            skybox.SetColor("_Color", Color.white);
             fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
             ambientLight = new Color(0.212f, 0.227f, 0.259f, 1f);
         }

@@ -11,16 +11,11 @@ namespace UnityEngine
     {
         private static int s_NextId;
 
-        private string m_Name = string.Empty;
         private readonly int m_InstanceId = ++s_NextId;
         internal bool m_Destroyed;
         internal bool m_Destroying;
 
-        public virtual string name
-        {
-            get { return m_Name; }
-            set { m_Name = value; }
-        }
+        public virtual string name { get; set; } = string.Empty;
 
         public HideFlags hideFlags { get; set; }
 
@@ -146,12 +141,7 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         /// <summary>False for prefabs: they get no messages and are never found.</summary>
         internal bool m_Live;
-        private int m_Layer;
         private string m_Tag = "Untagged";
-
-        public GameObject(string name) : this(name, true, false)
-        {
-        }
 
         public GameObject(string name, params Type[] components) : this(name, true, false)
         {
@@ -194,11 +184,7 @@ namespace UnityEngine
             }
         }
 
-        public int layer
-        {
-            get { return m_Layer; }
-            set { m_Layer = value; }
-        }
+        public int layer { get; set; }
 
         public string tag
         {
@@ -237,7 +223,6 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Attaches the component without any message.</summary>
         internal Component AddComponentRaw(Type componentType)
         {
             if (typeof(Transform).IsAssignableFrom(componentType))

@@ -8,21 +8,18 @@ namespace UnityEngine
 {
     public struct Ray
     {
-        private Vector3 m_Origin;
-        private Vector3 m_Direction;
-
         public Ray(Vector3 origin, Vector3 direction)
         {
-            m_Origin = origin;
-            m_Direction = direction.normalized;
+            this.origin = origin;
+            this.direction = direction.normalized;
         }
 
-        public Vector3 origin { get { return m_Origin; } }
-        public Vector3 direction { get { return m_Direction; } }
+        public Vector3 origin { get; }
+        public Vector3 direction { get; }
 
         public Vector3 GetPoint(float distance)
         {
-            return m_Origin + m_Direction * distance;
+            return origin + direction * distance;
         }
     }
 
@@ -118,8 +115,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int DefaultRaycastLayers = ~(1 << 2);
 
         private struct Box
         {

@@ -71,7 +71,7 @@ namespace UnityEngine
             {
                 return new[] { "clip" };
             }
-            if (typeof(Texture).IsAssignableFrom(t))
+            if (typeof(Texture2D).IsAssignableFrom(t))
             {
                 return new[] { "texture", "png" };
             }
@@ -235,13 +235,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Every change is written to PlayerPrefs.json at once.</summary>
     public static class PlayerPrefs
     {
         private static Dictionary<string, object> s_Values;
         private static string s_Path;
 
-        /// <summary>Read again when the persistent folder changed or after a Reset.</summary>
         private static Dictionary<string, object> Values
         {
             get
@@ -269,17 +267,13 @@ namespace UnityEngine
                 {
                     foreach (var p in section.Value.EnumerateObject())
                     {
-                        switch (section.Name)
+                        if (section.Name == "ints")
                         {
-                            case "ints":
-                                values[p.Name] = p.Value.GetInt32();
-                                break;
-                            case "floats":
-                                values[p.Name] = (float)p.Value.GetDouble();
-                                break;
-                            default:
-                                values[p.Name] = p.Value.GetString();
-                                break;
+                            values[p.Name] = p.Value.GetInt32();
+                        }
+                        else
+                        {
+                            values[p.Name] = p.Value.GetString();
                         }
                     }
                 }
@@ -295,7 +289,7 @@ namespace UnityEngine
                 using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
                 {
                     w.WriteStartObject();
-                    foreach (var section in new[] { "ints", "floats", "strings" })
+                    foreach (var section in new[] { "ints", "strings" })
                     {
                         w.WriteStartObject(section);
                         foreach (var kv in values)
@@ -303,10 +297,6 @@ namespace UnityEngine
                             if (kv.Value is int i && section == "ints")
                             {
                                 w.WriteNumber(kv.Key, i);
-                            }
-                            else if (kv.Value is float f && section == "floats")
-                            {
-                                w.WriteNumber(kv.Key, f);
                             }
                             else if (kv.Value is string s && section == "strings")
                             {

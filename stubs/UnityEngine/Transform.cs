@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Transform and RectTransform: the hierarchy, local and world
 // position / rotation / scale (exact through the parent chain; lossyScale ignores rotation), Find by
 // child name or "a/b" path, and enumeration of children.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -18,10 +17,6 @@ namespace UnityEngine
 
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
-
-        internal Transform()
-        {
-        }
 
         public Transform parent
         {
@@ -70,7 +65,6 @@ namespace UnityEngine
             EngineHost.ActiveChanged(m_GameObject, wasActive);
         }
 
-        /// <summary>Relinks without keeping world values or sending messages.</summary>
         internal void SetParentRaw(Transform parent)
         {
             if (m_Parent != null)
