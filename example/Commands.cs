@@ -126,6 +126,8 @@ public class Commands
             if (info != null && info.GetCustomAttributes(typeof(ContextMenu), true).Length > 0)
             {
                 info.Invoke(component, null);
+                EngineHost.Step(ExampleScene.FrameTime);
+                m_Out.WriteLine("called " + method + ": " + path + " has " + go.transform.childCount + " children");
                 return;
             }
         }
@@ -148,6 +150,7 @@ public class Commands
         if (level != null && level.player != null)
         {
             var player = level.player;
+            m_Out.WriteLine("level: " + level.name);
             m_Out.WriteLine("player: " + player.num + " pieces, " + player.colorType + ", position " + player.transform.position
                             + ", path " + LevelStackRun.splineController.Position.ToString("0.0", CultureInfo.InvariantCulture)
                             + " of " + LevelStackRun.splineController.Length.ToString("0.0", CultureInfo.InvariantCulture));
@@ -190,6 +193,11 @@ public class Commands
         if (button != null)
         {
             parts.Add("button" + (button.interactable ? "" : " (not interactable)"));
+        }
+        var group = node.GetComponent<CanvasGroup>();
+        if (group != null)
+        {
+            parts.Add("alpha " + group.alpha.ToString("0.00", CultureInfo.InvariantCulture));
         }
         var slider = node.GetComponent<Slider>();
         if (slider != null)
