@@ -54,6 +54,10 @@ public class FrameworkTests : GameTest
         {
             audio.PlayMusic("TestAudio/song");
             Assert.True(audio.MusicAudioSource.isPlaying && audio.MusicAudioSource.loop);
+            // The song already playing is left alone (not set up and started again).
+            audio.MusicAudioSource.loop = false;
+            audio.PlayMusic("TestAudio/song");
+            Assert.False(audio.MusicAudioSource.loop);
             audio.PlayMusic("TestAudio/beep");
             Assert.Equal("beep", audio.MusicAudioSource.clip.name);
 

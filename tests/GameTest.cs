@@ -40,6 +40,8 @@ public abstract class GameTest : IDisposable
             .SetValue(GiftUserInfoCache.Instance, new GiftUser());
         GiftVideoAds.GiftVideoAdsHelper.Instance.InitializeBuilder(typeof(GiftVideoAds.GiftUnityVideoAdBuilder));
         GameFailAdsControl.MarkGameResult(0, true);
+        typeof(GiftUnityAdsHelper.DebugEventLogManager).GetField("s_Enabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+            .SetValue(null, false);
     }
 
     public virtual void Dispose()
