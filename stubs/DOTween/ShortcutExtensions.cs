@@ -23,30 +23,26 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.localPosition.x, v =>
-            {
-                var p = target.localPosition;
-                p.x = v;
-                target.localPosition = p;
-            }, Lerp, endValue, duration);
+            return DOLocalMoveAxis(target, 0, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.localPosition.y, v =>
-            {
-                var p = target.localPosition;
-                p.y = v;
-                target.localPosition = p;
-            }, Lerp, endValue, duration);
+            return DOLocalMoveAxis(target, 1, endValue, duration);
         }
 
         public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.localPosition.z, v =>
+            return DOLocalMoveAxis(target, 2, endValue, duration);
+        }
+
+        // Tweens one axis (0 x, 1 y, 2 z) of the local position and leaves the others as they are.
+        private static Tweener DOLocalMoveAxis(Transform target, int axis, float endValue, float duration)
+        {
+            return new ValueTweener<float>(target, () => target.localPosition[axis], v =>
             {
                 var p = target.localPosition;
-                p.z = v;
+                p[axis] = v;
                 target.localPosition = p;
             }, Lerp, endValue, duration);
         }
