@@ -50,6 +50,11 @@ public class Commands
                 break;
             case "add":
                 var type = typeof(GTWorld).Assembly.GetType(args[1]);
+                if (type == null)
+                {
+                    m_Out.WriteLine("no type " + args[1]);
+                    break;
+                }
                 new GameObject(type.Name).AddComponent(type);
                 break;
             case "gui":
@@ -67,7 +72,14 @@ public class Commands
                 // The payload is the rest of the line as written (JSON keeps its quotes).
                 var raw = line.Trim().Split(new[] { ' ' }, 3);
                 var payload = raw.Length > 2 ? raw[2] : string.Empty;
-                m_Out.WriteLine("native answer: " + MessageConnectUnityClient.Instance.ReceiveNativeMessage(args[1], payload));
+                try
+                {
+                    m_Out.WriteLine("native answer: " + MessageConnectUnityClient.Instance.ReceiveNativeMessage(args[1], payload));
+                }
+                catch (Exception e)
+                {
+                    Report(e, "native " + args[1]);
+                }
                 break;
             case "screen":
                 Screen();
@@ -125,13 +137,29 @@ public class Commands
             var info = component.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (info != null && info.GetCustomAttributes(typeof(ContextMenu), true).Length > 0)
             {
-                info.Invoke(component, null);
+                try
+                {
+                    info.Invoke(component, null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Report(e.InnerException ?? e, component.GetType().Name + "." + method);
+                    return;
+                }
                 EngineHost.Step(ExampleScene.FrameTime);
                 m_Out.WriteLine("called " + method + ": " + path + " has " + go.transform.childCount + " children");
                 return;
             }
         }
         m_Out.WriteLine("no context menu " + method + " at " + path);
+    }
+
+    /// <summary>
+    /// As the engine does for its messages, an exception is reported and the game goes on.
+    /// </summary>
+    private static void Report(Exception e, string what)
+    {
+        Console.Error.WriteLine("Exception in " + what + ": " + e);
     }
 
     private void Screen()

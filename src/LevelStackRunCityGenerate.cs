@@ -48,9 +48,7 @@ public class LevelStackRunCityGenerate : MonoBehaviour
                     var height = Random.Range(maxHeight * 0.9f, maxHeight) * height_value;
                     go.hideFlags = HideFlags.NotEditable;
                     go.transform.localScale = new Vector3(width, height, depth);
-                    // The x/z offset subtracts (length - 1) * 0.5 without multiplying by interval,
-                    // so the grid is not centred on the origin when interval is not 1.
-                    go.transform.localPosition = new Vector3(interval * z - (length - 1) * 0.5f, (height) * 0.5f, interval * x - (length - 1) * 0.5f);
+                    go.transform.localPosition = new Vector3(interval * z - (length - 1) * 0.5f * interval, (height) * 0.5f, interval * x - (length - 1) * 0.5f * interval);
                 }
                 else
                 {
@@ -64,7 +62,7 @@ public class LevelStackRunCityGenerate : MonoBehaviour
                     var height = Random.Range(minHeight, maxHeight) * height_value;
                     go.hideFlags = HideFlags.NotEditable;
                     go.transform.localScale = new Vector3(width, height, depth);
-                    go.transform.localPosition = new Vector3(interval * z - (length - 1) * 0.5f, (height) * 0.5f, interval * x - (length - 1) * 0.5f);
+                    go.transform.localPosition = new Vector3(interval * z - (length - 1) * 0.5f * interval, (height) * 0.5f, interval * x - (length - 1) * 0.5f * interval);
                 }
             }
         }

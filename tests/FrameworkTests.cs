@@ -207,6 +207,8 @@ public class FrameworkTests : GameTest
         var floor = city.transform.GetChild(16);
         Assert.Null(floor.GetComponent<BoxCollider>());
         Assert.Equal(new Vector3(10000, 1, 10000), floor.localScale);
+        var sum = Enumerable.Range(0, 16).Select(i => city.transform.GetChild(i).localPosition).Aggregate((a, b) => a + b);
+        Assert.Equal((0f, 0f), (sum.x, sum.z));
         Assert.All(city.GetComponentsInChildren<MeshRenderer>(), r => Assert.Equal(HideFlags.NotEditable, r.gameObject.hideFlags));
 
         Run("call LevelStackRunCityGenerate Clear", "wait 0.02");

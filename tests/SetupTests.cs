@@ -83,7 +83,7 @@ public class SetupTests : GameTest
         StackRunEventsManager.LogShouldShowAds(true, "video", false);
         var records = Output.ToString().Substring(before).Split('\n').Where(l => l.StartsWith("XiEventTracker: ")).ToList();
         Assert.Single(records);
-        foreach (var field in new[] { "\"user_id\":\"u42\"", "\"app_name\":\"sollaro_ColorStack\"", "\"advertise_id\"", "\"event_name\":\"should_show_ads\"", "\"result\":\"yes\"", "\"type\":\"video\"" })
+        foreach (var field in new[] { "\"user_id\":\"u42\"", "\"country_code\":\"DE\"", "\"app_name\":\"sollaro_ColorStack\"", "\"advertise_id\"", "\"event_name\":\"should_show_ads\"", "\"result\":\"yes\"", "\"type\":\"video\"" })
         {
             Assert.Contains(field, records[0]);
         }

@@ -58,6 +58,11 @@ namespace XiEventSystem
             {
                 m_CommonData.user_id = userId;
             }
+            string countryCode = GiftUserInfoCache.Instance.CurrentUser.country_code;
+            if (!string.IsNullOrEmpty(countryCode))
+            {
+                m_CommonData.country_code = countryCode;
+            }
             LitJson.JsonData record = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(m_CommonData));
             record["advertise_id"] = m_AdvertiseId;
             LitJson.JsonData fields = LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(model));
