@@ -145,6 +145,7 @@ public class ColorStackGameOverView : WindowViewController
         Singleton<EventLogger>.Instance.LogDidCloseInterstitial("level_failed", placementKey, placementId, platform);
         // Tells the ad rule a fail ad was shown for this level, after the close event is logged.
         GameFailAdsControl.DidShowGameFailAd(GTData.Prefs.Level);
+        StackRunEventsManager.LogCompleteInstertitial(platform, placementId, Convert.ToInt32(Time.realtimeSinceStartup - m_AdsPlayTime));
         m_DidFinishHandleGameFinishAds();
     }
 
@@ -152,7 +153,6 @@ public class ColorStackGameOverView : WindowViewController
     {
         Singleton<EventLogger>.Instance.LogInterstitialDidImpression("level_failed", placementKey, placementId, platform);
         StackRunEventsManager.LogInterstitialImpression(platform, placementId, "level_failed");
-        StackRunEventsManager.LogCompleteInstertitial(platform, placementId, Convert.ToInt32(Time.realtimeSinceStartup - m_AdsPlayTime));
     }
 
     private void m_InterstitialDidClick(string platform, string placementKey, string placementId)

@@ -34,16 +34,14 @@ public class ColorStackGameSuccessView : MonoBehaviour
         currentLevel = GTData.Prefs.Level - 1;
         levelText.text = "LEVEL " + currentLevel.ToString();
         showViewAnimation();
-        // Logged with the already advanced level number, not the one shown.
-        StackRunEventsManager.LogPlayGameSuccess(GTData.Prefs.Level);
+        StackRunEventsManager.LogPlayGameSuccess(currentLevel);
     }
 
     private void Update()
     {
         
-        // GetMouseButton is true every frame while held, so a held press starts the fades and ad
-        // handling again on each frame.
-        if (Input.GetMouseButton(0))
+        // Only the frame of the press counts, so holding it starts the fades and ad handling once.
+        if (Input.GetMouseButtonDown(0))
         {
             completedTB = completedImg.DOFade(0, 0.25f).SetEase(Ease.InOutCubic);
             tabToContinueTB = tabToContinue.DOFade(0, 0.25f).SetEase(Ease.InOutCubic);

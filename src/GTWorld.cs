@@ -93,8 +93,7 @@ public class GTWorld : MonoBehaviour
                     Singleton<EventLogger>.Instance.LogEvent("play_game", "result", "level_" + GTData.Prefs.Level, null);
                     
                     // The level is advanced and saved before GameFinished runs, so the finish
-                    // event below reports the next level number, e.g. clearing 4 logs finish for
-                    // 5.
+                    // event below takes one off to report the level just cleared.
                     GTData.Prefs.Level++;
                     GTData.Prefs.Save();
                     // Success always chains straight into GameFinished from inside this call.
@@ -105,7 +104,7 @@ public class GTWorld : MonoBehaviour
 				{
 					if (this.gameOverType == GameOverType.Success)
 					{
-						Singleton<EventLogger>.Instance.OnFinishGameLevel(string.Format("stack_run_level_{0}", GTData.Prefs.Level));
+						Singleton<EventLogger>.Instance.OnFinishGameLevel(string.Format("stack_run_level_{0}", GTData.Prefs.Level - 1));
 
 					}else if (this.gameOverType == GameOverType.Fail)
                     {

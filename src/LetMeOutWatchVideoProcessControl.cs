@@ -73,7 +73,7 @@ public class LetMeOutWatchVideoProcessControl : MonoBehaviour
             mWillTryShowVideoAds();
             GiftVideoAdsHelper.Instance.SetVideoWillPlayHandler(videoWillPlay);
             GiftVideoAdsHelper.Instance.SetVideoDidFinishHandler(videoDidFinished);
-            GiftVideoAdsHelper.Instance.PlayVideo("letmeout_hint", "global");
+            GiftVideoAdsHelper.Instance.PlayVideo(where, "global");
         }
         else
         {

@@ -734,7 +734,8 @@ public class LevelStackRun : Level<LevelStackRunData>
             case GameState.GameReady:
                 break;
             case GameState.Gameplay:
-                splineController.Speed = GetSpeed(1);
+                // A revive resumes at the speed of the stage already reached.
+                splineController.Speed = GetSpeed(playerState == PlayerState.Move25 ? 1.2f : playerState == PlayerState.Move75 ? 1.4f : playerState == PlayerState.Move100 ? 0.6f : 1);
                 break;
             case GameState.GameFail:
                 foreach(var snowItem in snowItems)

@@ -48,6 +48,7 @@ public class LevelStackRunSnowItem : MonoBehaviour
         // where it was played.
         if (Mathf.Abs(position - LevelStackRun.splineController.Position) > 6)
         {
+            Stop();
             GTResourceManager.Instance.ReleaseInstantiateGameObject(gameObject);
             timer = -1;
         }

@@ -20,8 +20,7 @@ public class MaterialSorterOrder : MonoBehaviour
     [ContextMenu("sortingOrder")]
     private void Calc()
     {
-        // Unlike Start, this looks only on this object, not its children.
-        meshRenderer = this.GetComponent<Renderer>();
+        meshRenderer = this.GetComponentInChildren<Renderer>();
         meshRenderer.sortingOrder = sortingOrder;
 
     }

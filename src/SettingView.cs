@@ -122,8 +122,8 @@ public class SettingView : MonoBehaviour
 
 	private static string EmailBody()
     {
-        // An empty user id is shown as Anonymous.
-        string userID = Singleton<GiftUserInfoCache>.Instance.CurrentUser.user_id.Length > 0 ? Singleton<GiftUserInfoCache>.Instance.CurrentUser.user_id : "Anonymous";
+        // An empty or missing user id is shown as Anonymous.
+        string userID = !string.IsNullOrEmpty(Singleton<GiftUserInfoCache>.Instance.CurrentUser.user_id) ? Singleton<GiftUserInfoCache>.Instance.CurrentUser.user_id : "Anonymous";
         string deviceModel = SystemInfo.deviceModel;
 		string osVersion = SystemInfo.operatingSystem;
 

@@ -67,7 +67,13 @@ public class FrameworkTests : GameTest
             Assert.NotNull(sound.source.clip);
             Step(0.1f);
             Assert.Null(sound.source.clip);
-            Assert.Same(sound.source, audio.PlaySound("TestAudio/beep", 1f).source);
+            // Stopping the handle of a finished sound frees nothing twice and stops no later sound.
+            audio.StopSound(sound);
+            var again = audio.PlaySound("TestAudio/beep", 1f);
+            Assert.Same(sound.source, again.source);
+            audio.StopSound(sound);
+            Assert.NotNull(again.source.clip);
+            Assert.NotSame(again.source, audio.PlaySound("TestAudio/beep", 1f).source);
 
             var owner = new GameObject("Owner");
             var clip = Resources.Load<AudioClip>("TestAudio/beep");
@@ -164,6 +170,12 @@ public class FrameworkTests : GameTest
         GTAsync.Instance.Execute();
         GTAsync.Instance.Execute();
         Assert.Equal(new[] { "a", "b", "c" }, order);
+        // A task that throws runs once, and the tasks before it do not run again.
+        GTAsync.Instance.Run(() => order.Add("d"));
+        GTAsync.Instance.Run(() => { throw new InvalidOperationException(); });
+        Assert.Throws<InvalidOperationException>(() => GTAsync.Instance.Execute());
+        GTAsync.Instance.Execute();
+        Assert.Equal(new[] { "a", "b", "c", "d" }, order);
 
         var callback = new GTCallback();
         Action add = () => order.Add("x");

@@ -22,8 +22,9 @@ public class PlayTests : GameTest
         Run("wait 0.5");
         Assert.Equal("LEVEL 1", View("ColorStackGameSuccessView/container/LevelText").GetComponent<UnityEngine.UI.Text>().text);
 
-        Run("press 500 500", "release", "wait 1");
-        Assert.Contains("GiftAdsShowManager", Output.ToString());
+        // A press held over several frames handles the ad once.
+        Run("press 500 500", "wait 0.2", "release", "wait 1");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(Output.ToString(), "GiftAdsShowManager: after level_passed"));
         Assert.Equal(GameState.GameReady, World.gameState);
         Assert.NotNull(View("ColorStackStartPlayView"));
         Assert.Same(Resources.Load<LevelStackRunData>("LevelStackRun/LevelDatas/LevelStackRun_2"), LevelStackRun.current.data);

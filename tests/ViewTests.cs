@@ -54,7 +54,7 @@ public class ViewTests : GameTest
     public void FeedbackOpensAMailWithTheDeviceDetails()
     {
         OpenSettings();
-        Run("click UIRoot/SettingView/FeedbackBtn");
+        Run("native set_user {\"user_id\":null}", "click UIRoot/SettingView/FeedbackBtn");
 
         var output = Output.ToString();
         Assert.Contains("Application.OpenURL: mailto:", output);

@@ -42,12 +42,11 @@ public class LevelStackRunConfig : ScriptableObject
     public Color RedTrailColor = Color.red;
 
     /// <summary>
-    /// Color takes 0–1 floats, so these 0–255 components clamp to near-white unless set in the
-    /// inspector.
+    /// The handle and progress colours are given as 0–255 components.
     /// </summary>
-    public Color RedHandleColor = new Color(249, 52, 49, 255);
+    public Color RedHandleColor = new Color32(249, 52, 49, 255);
 
-    public Color RedProgressColor = new Color(248, 97, 76, 255);
+    public Color RedProgressColor = new Color32(248, 97, 76, 255);
     #endregion
 
     #region 黄球
@@ -64,9 +63,9 @@ public class LevelStackRunConfig : ScriptableObject
 
     public Color YellowTrailColor = Color.yellow;
 
-    public Color YellowHandleColor = new Color(235, 128, 8, 255);
+    public Color YellowHandleColor = new Color32(235, 128, 8, 255);
 
-    public Color YellowProgressColor = new Color(255, 169, 0, 255);
+    public Color YellowProgressColor = new Color32(255, 169, 0, 255);
     #endregion
 
     #region 青球
@@ -83,9 +82,9 @@ public class LevelStackRunConfig : ScriptableObject
 
     public Color CyanTrailColor = Color.cyan;
 
-    public Color CyanHandleColor = new Color(55, 103, 255, 255);
+    public Color CyanHandleColor = new Color32(55, 103, 255, 255);
 
-    public Color CyanProgressColor = new Color(70, 214, 255, 255);
+    public Color CyanProgressColor = new Color32(70, 214, 255, 255);
     #endregion
 
 }

@@ -1,10 +1,16 @@
 // Stand-in for Unity's UnityEngine.Networking download handlers (DownloadHandler,
 // DownloadHandlerScript): UnityWebRequest feeds them the response.
+using System;
+
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler
+    public class DownloadHandler : IDisposable
     {
         internal byte[] m_Buffer;
+
+        public virtual void Dispose()
+        {
+        }
 
         /// <summary>Takes one chunk; false aborts the request.</summary>
         protected virtual bool ReceiveData(byte[] data, int dataLength)

@@ -187,12 +187,18 @@ namespace UnityEngine
     public static class Input
     {
         private static bool s_MouseHeld;
+        private static int s_MouseDownFrame = -1;
         private static Vector3 s_MousePosition;
         private static bool s_TouchHeld;
         private static Vector2 s_TouchPosition;
 
         public static void SetMouse(bool held, Vector3 position)
         {
+            if (held && !s_MouseHeld)
+            {
+                // The press shows as down during the next frame that runs.
+                s_MouseDownFrame = Time.frameCount + 1;
+            }
             s_MouseHeld = held;
             s_MousePosition = position;
         }
@@ -206,6 +212,7 @@ namespace UnityEngine
         internal static void ResetState()
         {
             s_MouseHeld = false;
+            s_MouseDownFrame = -1;
             s_MousePosition = Vector3.zero;
             s_TouchHeld = false;
             s_TouchPosition = Vector2.zero;
@@ -214,6 +221,8 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return s_MousePosition; } }
 
         public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
+
+        public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && Time.frameCount == s_MouseDownFrame; }
 
         public static int touchCount { get { return s_TouchHeld ? 1 : 0; } }
 

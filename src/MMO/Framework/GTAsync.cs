@@ -33,13 +33,18 @@ namespace MMO.Framework
             {
                 // Count is read again on each pass, so a task added by a running task also runs in
                 // this same pass.
-                for (int i = 0; i < m_Asyncs.Count; i++)
+                try
                 {
-                    m_Asyncs[i]();
+                    for (int i = 0; i < m_Asyncs.Count; i++)
+                    {
+                        m_Asyncs[i]();
+                    }
                 }
-                // If a task throws, Clear is not reached and every task runs again on the next
-                // Execute.
-                m_Asyncs.Clear();
+                finally
+                {
+                    // Cleared even when a task throws, so no task runs again on the next Execute.
+                    m_Asyncs.Clear();
+                }
             }
         }
     }

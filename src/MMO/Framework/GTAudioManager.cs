@@ -163,7 +163,10 @@ namespace MMO.Framework {
                 audioData.source.mute = !SoundAudioActive;
                 m_ObjectAudioSourceList.Add(audioData.source);
             } else {
-                audioData = m_SoundAudioSourceQueue.Dequeue();
+                // A new handle on the freed source, so a handle kept from its last sound stops
+                // nothing.
+                audioData = new AudioData();
+                audioData.source = m_SoundAudioSourceQueue.Dequeue().source;
             }
 
             audioData.source.clip = clip;
@@ -177,13 +180,13 @@ namespace MMO.Framework {
             // ended with StopSound.
             audioData.remainTime = loop ? float.MaxValue : clip.length + 0.1f;
             m_UsingAudioSources.Add(audioData);
-            // Keep this handle to stop the sound early; call StopSound at most once for it, or it
-            // is queued twice.
+            // Keep this handle to stop the sound early; once the sound has stopped, StopSound
+            // ignores it.
             return audioData;
         }
 
         public void StopSound(AudioData audioData) {
-            if (audioData == null) return;
+            if (audioData == null || !m_UsingAudioSources.Contains(audioData)) return;
             // The source is silenced and its clip cleared before it returns to the pool.
             audioData.source.volume = 0;
             audioData.source.clip = null;

@@ -159,9 +159,9 @@ namespace MMO.Framework
                 if (m_PauseFileCallback != null)
                 {
                     m_PauseFileCallback(FilePath);
-                    // Returning false stops the request.
-                    return false;
                 }
+                // Returning false stops the request.
+                return false;
             }
 
             try
@@ -237,6 +237,16 @@ namespace MMO.Framework
                 }
 
             }
+        }
+
+        /// <summary>
+        /// Disposing the handler also releases the .temp file, as a request that fails before any
+        /// data arrives never reaches ReceiveData or CompleteContent to close it.
+        /// </summary>
+        public override void Dispose()
+        {
+            OnDispose();
+            base.Dispose();
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace MMO.Framework {
         private float m_DestroyTime = 0;
 
         /// <summary>
-        /// -1 means no countdown is running. Update acts only while this is positive.
+        /// -1 means no countdown is running. Update acts only while this is not negative.
         /// </summary>
         private float m_DestroyStartTime = -1.0f;
         private System.Action m_Finish;
@@ -39,9 +39,9 @@ namespace MMO.Framework {
         }
 
         private void Update() {
-            // Both comparisons are strict. For example, Init(2) at time 5.0 destroys on the first
+            // The time comparison is strict. For example, Init(2) at time 5.0 destroys on the first
             // frame after 7.0.
-            if (m_DestroyStartTime > 0 && Time.time - m_DestroyStartTime > m_DestroyTime) {
+            if (m_DestroyStartTime >= 0 && Time.time - m_DestroyStartTime > m_DestroyTime) {
                 if (m_Finish != null) {
                     m_Finish();
                     // Cleared so the callback runs at most once.
