@@ -143,12 +143,9 @@ public class DownloadTests : GameTest
 
         // A refused connection calls the handler back for nothing; disposing it frees the file.
         events.Clear();
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var closedUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/file";
-        probe.Stop();
+        m_Server.Stop();
         var refused = Handler("refused.bin", events.Add);
-        Assert.True(refused.StartDownload(closedUrl).isNetworkError);
+        Assert.True(refused.StartDownload(m_Url + "file").isNetworkError);
         Assert.Empty(events);
         refused.Dispose();
         new FileStream(Target("refused.bin") + ".temp", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
